@@ -47,7 +47,7 @@ public class CarInput : Photon.MonoBehaviour
             _carPhysics.accelInput = 0;
             _carPhysics.turnInput = 0;
 
-            if (_cardrive.playerstate == cardrive.PlayerState.Driving)
+            if (_cardrive.playerstate == PlayerStates.Race)
             {
                 DrivingInput();
             }

@@ -82,7 +82,7 @@ public partial class RandomMatchMaker : Photon.PunBehaviour
 	{
 		playerName = nameInput.text;
 		print ("Name = " + playerName);
-		PlayerPrefs.SetString ("PlayerName",playerName);
+		IXVITOR.FR.PlayerPrefsManager.PlayerName = playerName;
 		PlayerPrefs.Save ();
 	}
 	public void SetName2Pref()

@@ -579,6 +579,65 @@ public class cardrive : Photon.MonoBehaviour {
     }
 
 
+    /// <summary>
+    /// Checkpoints count only in order. Checkpoint0, the start and finish line, starts the timing
+    /// and, after the last checkpoint, ends a lap.
+    /// </summary>
+    void OnTriggerEnter(Collider other)
+    {
+        if (!other.CompareTag("Checkpoint") || numOfCheckpoints == 0)
+        {
+            return;
+        }
+        int number;
+        int.TryParse(other.name.Replace("Checkpoint", string.Empty), out number);
+        if (number != (lastCheckpoint + 1) % numOfCheckpoints)
+        {
+            return;
+        }
+        lastCheckpoint = number;
+        lastCheckpointTime = PhotonNetwork.time;
+        if (number != 0)
+        {
+            return;
+        }
+        if (starttiming)
+        {
+            FinishLap();
+        }
+        starttiming = true;
+        currentlap = 0;
+    }
+
+
+    void FinishLap()
+    {
+        lastlap = currentlap;
+        if (bestlap == 0 || lastlap < bestlap)
+        {
+            bestlap = lastlap;
+        }
+        lapcount++;
+        raceLapCount++;
+        laptimes.Add(lastlap);
+        avglap = laptimes.Count >= lapstoavg ? laptimes.Skip(laptimes.Count - lapstoavg).Average() : 0;
+        if (!photonView.isMine)
+        {
+            return;
+        }
+        string prefix = Player2 ? "p2" : string.Empty;
+        Hashtable laps = new Hashtable();
+        laps.Add(prefix + "lastlap", lastlap);
+        laps.Add(prefix + "bestlap", bestlap);
+        laps.Add(prefix + "avglap", avglap);
+        PhotonNetwork.player.SetCustomProperties(laps);
+        if (gm.currentMode == GameManager.GameMode.Race && raceLapCount == gm.raceModeLaps)
+        {
+            gm.photonView.RPC("finishGameMode", PhotonTargets.MasterClient, gm.currentMode, PhotonNetwork.time, PlayerName);
+        }
+    }
+
+
     public void BrakeLights(bool TurnOn)
     {
         if (brakelightObject != null)

@@ -27,4 +27,11 @@ namespace IXVITOR.FR
             return value.Length <= maxLength ? value : value.Substring(0, maxLength);
         }
     }
+    public static class VectorExtensions
+    {
+        public static Vector3 WithY(this Vector3 v, float y)
+        {
+            return new Vector3(v.x, y, v.z);
+        }
+    }
 }

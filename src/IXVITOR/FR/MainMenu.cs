@@ -679,10 +679,9 @@ namespace IXVITOR.FR
 				t.gameObject.SetActive(false);
 			}
 
-			RefreshCarColor();
-						
 			var carGo = CarTurnTable.GetChild(_selectedCarIndex).gameObject;
 			carGo.SetActive(true);
+			RefreshCarColor();
 			CurrentSession.CarType = carGo.name;
 
 			PlayClickSfx();

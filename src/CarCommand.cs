@@ -1,0 +1,56 @@
+using IXVITOR.FR;
+using UnityEngine;
+
+/// <summary>
+/// The commands that CarInput gives: the in-game menu, the lap boards and the car's lights.
+/// </summary>
+public class CarCommand : MonoBehaviour
+{
+    private cardrive _cardrive;
+    private GameManager _gameManager;
+    private int _lastMenuFrame = -1;
+
+    void Awake()
+    {
+        _cardrive = GetComponent<cardrive>();
+        _gameManager = FindObjectOfType<GameManager>();
+    }
+
+    void OnEnable()
+    {
+        EventManager.Instance.AddListener<ShowMenuEvent>(OnShowMenu);
+    }
+
+    void OnDisable()
+    {
+        EventManager.Instance.RemoveListener<ShowMenuEvent>(OnShowMenu);
+    }
+
+    /// <summary>
+    /// The menu's own Escape may already have closed it in this frame; that press must not open
+    /// it again.
+    /// </summary>
+    void OnShowMenu(ShowMenuEvent e)
+    {
+        _lastMenuFrame = Time.frameCount;
+    }
+
+    public void MenuToggle()
+    {
+        if (_lastMenuFrame == Time.frameCount)
+        {
+            return;
+        }
+        EventManager.Instance.Broadcast(new ShowMenuEvent(_cardrive.playerstate != PlayerStates.Menu));
+    }
+
+    public void UiToggle()
+    {
+        _gameManager.showGui = !_gameManager.showGui;
+    }
+
+    public void LightsToggle()
+    {
+        _cardrive.CarLights(!_cardrive.LightsAreOn);
+    }
+}

@@ -1,0 +1,8 @@
+namespace IXVITOR.FR
+{
+    public class DrawDistance
+    {
+        public string Description;
+        public float FarClipPlane;
+    }
+}

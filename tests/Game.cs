@@ -1,0 +1,61 @@
+using System;
+using System.IO;
+using System.Linq;
+using IXVITOR.FR;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// A run of the game from example/, as a player drives it: a fresh world and empty PlayerPrefs.
+/// </summary>
+public class Game
+{
+    public readonly StringWriter Screen = new StringWriter();
+    public readonly Host Host;
+
+    public Game(bool splitscreen = false, bool keepPrefs = false)
+    {
+        Environment.SetEnvironmentVariable("FR_PLAYERPREFS", Path.Combine(Path.GetTempPath(), "fr-tests-prefs.json"));
+        if (!keepPrefs)
+        {
+            PlayerPrefs.Reload();
+            PlayerPrefs.DeleteAll();
+        }
+        Host = new Host(Screen, splitscreen);
+    }
+
+    /// <summary>Runs the commands, one a line, and gives what `show` then prints.</summary>
+    public string Do(params string[] commands)
+    {
+        foreach (var c in commands) Host.Do(c);
+        return Show();
+    }
+
+    public string Show()
+    {
+        Screen.GetStringBuilder().Clear();
+        Host.Show();
+        return Screen.ToString();
+    }
+
+    public string Scene { get { return SceneManager.GetActiveScene().name; } }
+
+    /// <summary>From the splash to the game scene, offline, with the given name.</summary>
+    public static Game Driving(string name = "Ann", bool splitscreen = false)
+    {
+        var game = new Game(splitscreen);
+        game.Do("wait 2.1", "key Return", "type " + name, "key DownArrow", "key Return", "key DownArrow", "key DownArrow", "key Return", "wait 1.2");
+        Assert.Equal(Scenes.Game, game.Scene);
+        Assert.Empty(World.Errors);
+        return game;
+    }
+
+    public static cardrive Car { get { return Session.PlayerCarDrive; } }
+    public static T Find<T>(string name) where T : Component
+    {
+        return UnityEngine.Object.FindObjectsOfType<T>().First(c => c.name == name);
+    }
+}
