@@ -1,6 +1,7 @@
 // The engine's part: runs the frames at a fixed step, takes the player's input one command a line
 // and prints what the screen shows.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -15,6 +16,7 @@ public class Host
 {
     readonly TextWriter _out;
     float _speed;
+    readonly HashSet<WheelCollider> _grounded = new HashSet<WheelCollider>();
     bool _moving;
 
     public bool Quit { get; private set; }
@@ -25,6 +27,7 @@ public class Host
         _out = output;
         World.Reset();
         PlayerPrefs.Reload();
+        Screen.resolutions = new[] { Size(1920, 1080, 60), Size(1280, 720, 60), Size(1920, 1080, 144), Size(1600, 900, 60), Size(1280, 1024, 60) };
         Scenes.Register(splitscreen);
         Application.UrlOpened = url => _out.WriteLine("opened: " + url);
         SceneManager.LoadScene(Scenes.Splash);
@@ -56,7 +59,7 @@ public class Host
         }
         var road = GameObject.Find("Road");
         foreach (WheelCollider wheel in UnityEngine.Object.FindObjectsOfType(typeof(WheelCollider)))
-            if (road != null && wheel.contact == null)
+            if (road != null && _grounded.Add(wheel))
                 wheel.contact = new WheelHit { collider = road.GetComponent<Collider>(), point = wheel.transform.position, normal = Vector3.up, forwardDir = wheel.transform.forward };
         World.Frame();
         if (Application.QuitRequested && !Quit)
@@ -120,6 +123,7 @@ public class Host
         }
     }
 
+    static Resolution Size(int width, int height, int rate) { return new Resolution { width = width, height = height, refreshRate = rate }; }
     static float Number(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
     static T Parse<T>(string s) where T : struct { return (T)Enum.Parse(typeof(T), s, true); }
 
@@ -141,18 +145,22 @@ public class Host
         Input.mouseDelta = new Vector3(5, 5, 0);
         if (name.Length == 0)
         {
+            Input.mousePosition = new Vector3(Screen.width / 2, Screen.height / 2, 0);
+            Input.Press(KeyCode.Mouse0);
+            Frame();
+            Input.Release(KeyCode.Mouse0);
             EventSystem.current?.SetSelectedGameObject(null);
             foreach (EventTrigger trigger in UnityEngine.Object.FindObjectsOfType(typeof(EventTrigger)))
                 trigger.OnPointerClick(new PointerEventData(EventSystem.current));
         }
         else
         {
-            var button = UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.name == name && b.isActiveAndEnabled);
-            if (button == null) _out.WriteLine("no button: " + name);
+            var target = UnityEngine.Object.FindObjectsOfType<Selectable>().FirstOrDefault(b => b.name == name && b.isActiveAndEnabled);
+            if (target == null) _out.WriteLine("no button: " + name);
             else
             {
-                button.Select();
-                button.onClick.Invoke();
+                target.Select();
+                (target as Button)?.onClick.Invoke();
             }
         }
         Frame();

@@ -156,7 +156,7 @@ public static class Scenes
     {
         Obj("EventSystem").AddComponent<EventSystem>();
         var camrig = Obj("camrig");
-        var camera = Obj("MainCamera", camrig.transform, 0, 2, -6, "MainCamera");
+        var camera = Obj("MainCamera", camrig.transform, 0, 1, -6, "MainCamera");
         camera.AddComponent<Camera>();
         var skybox = camera.AddComponent<Skybox>();
         var p2camrig = Obj("p2camrig");
@@ -240,7 +240,7 @@ public static class Scenes
         drive.maxBraking = 3000;
 
         var body = Obj("Body", t, 0, 0.5f);
-        body.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = "body", vertices = new[] { new Vector3(-1, 0, -2), new Vector3(1, 0, -2), new Vector3(-1, 0, 2), new Vector3(1, 0, 2), new Vector3(-1, 1, -2), new Vector3(1, 1, -2), new Vector3(-1, 1, 2), new Vector3(1, 1, 2) } };
+        body.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = "body", vertices = new[] { new Vector3(-1, 0, -2), new Vector3(1, 0, -2), new Vector3(-1, 0, 2), new Vector3(1, 0, 2), new Vector3(-1, 1, -2), new Vector3(1, 1, -2), new Vector3(-1, 1, 2), new Vector3(1, 1, 2), new Vector3(0, 0.5f, -2) } };
         body.AddComponent<MeshRenderer>().sharedMaterials = new[] { Mat("carrosserie"), Mat("glass") };
         body.AddComponent<MeshDeformer>();
         var box = body.AddComponent<BoxCollider>();

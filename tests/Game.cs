@@ -30,16 +30,13 @@ public class Game
     /// <summary>Runs the commands, one a line, and gives what `show` then prints.</summary>
     public string Do(params string[] commands)
     {
-        foreach (var c in commands) Host.Do(c);
-        return Show();
-    }
-
-    public string Show()
-    {
         Screen.GetStringBuilder().Clear();
+        foreach (var c in commands) Host.Do(c);
         Host.Show();
         return Screen.ToString();
     }
+
+    public string Show() { return Do(); }
 
     public string Scene { get { return SceneManager.GetActiveScene().name; } }
 

@@ -329,8 +329,8 @@ namespace UnityEngine
             for (var t = type; t != null && t != typeof(Component) && t != typeof(object); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsNotSerialized || f.IsInitOnly) continue;
-                    if (!engine && !f.IsPublic && !f.IsDefined(typeof(SerializeField))) continue;
+                    if ((f.Attributes & FieldAttributes.NotSerialized) != 0) continue;
+                    if (!engine && (f.IsInitOnly || (!f.IsPublic && !f.IsDefined(typeof(SerializeField))))) continue;
                     if (CopyValue(f.GetValue(from), map, out var value)) f.SetValue(to, value);
                 }
         }
