@@ -50,7 +50,7 @@ public class Host
 
     public void Frame()
     {
-        var car = Session.PlayerCarDrive;
+        var car = Car;
         if (_moving && car != null)
         {
             var body = car.GetComponent<Rigidbody>();
@@ -68,6 +68,12 @@ public class Host
             _out.WriteLine("quit");
             World.Quit();
         }
+    }
+
+    /// <summary>The local (first) player's car.</summary>
+    public static cardrive Car
+    {
+        get { return UnityEngine.Object.FindObjectsOfType<cardrive>().FirstOrDefault(c => c.photonView.isMine && !c.Player2); }
     }
 
     public void Wait(float seconds)
@@ -168,7 +174,7 @@ public class Host
 
     void Touch(string name)
     {
-        var car = Session.PlayerCarDrive;
+        var car = Car;
         var other = GameObject.Find(name);
         if (car == null || other == null) { _out.WriteLine("no contact: " + name); return; }
         var collider = other.GetComponent<Collider>();

@@ -229,9 +229,9 @@ public static class Scenes
         var t = car.transform;
         car.AddComponent<Rigidbody>();
         car.AddComponent<PhotonView>();
+        car.AddComponent<CarInput>();
         var drive = car.AddComponent<cardrive>();
         car.AddComponent<CarPhysics>();
-        car.AddComponent<CarInput>();
         car.AddComponent<CarCommand>();
         car.AddComponent<CarNetwork>();
         var colour = car.AddComponent<changeColour>();

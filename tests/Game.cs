@@ -50,7 +50,7 @@ public class Game
         return game;
     }
 
-    public static cardrive Car { get { return Session.PlayerCarDrive; } }
+    public static cardrive Car { get { return Host.Car; } }
     public static T Find<T>(string name) where T : Component
     {
         return UnityEngine.Object.FindObjectsOfType<T>().First(c => c.name == name);
