@@ -122,6 +122,7 @@ public class Host
             case "speed":
                 _speed = Number(arg);
                 _moving = true;
+                if (Car != null) Car.GetComponent<Rigidbody>().velocity = Car.transform.forward * _speed;
                 break;
             case "touch": Touch(arg); break;
             case "show": Show(); break;

@@ -235,6 +235,7 @@ public static class Scenes
         car.AddComponent<CarCommand>();
         car.AddComponent<CarNetwork>();
         var colour = car.AddComponent<changeColour>();
+        car.AddComponent<MeshRenderer>().sharedMaterials = new[] { new Material("livery") { mainTexture = new Texture2D(4, 4) } };
         drive.maxMotorTorque = 1500;
         drive.maxSteeringAngle = 30;
         drive.maxBraking = 3000;

@@ -151,20 +151,19 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        [NonSerialized] float _start = -1, _end = -1;
+        [NonSerialized] float _end = -1;
         /// <summary>Host side: the clip that played last.</summary>
         [NonSerialized] public AudioClip lastPlayed;
-        public bool isPlaying { get { return Time.time >= _start && Time.time < _end; } }
+        public bool isPlaying { get { return Time.time < _end; } }
         public void Play() { PlayDelayed(0); }
         public void PlayDelayed(float delay) { Start(clip, delay); }
         public void PlayOneShot(AudioClip oneShot) { Start(oneShot, 0); }
-        public void Stop() { _start = _end = -1; }
+        public void Stop() { _end = -1; }
         void Start(AudioClip c, float delay)
         {
             if (!enabled || c == null) return;
             lastPlayed = c;
-            _start = Time.time + delay;
-            _end = _start + Math.Max(c.length, Time.deltaTime + World.FixedStep);
+            _end = Time.time + delay + Math.Max(c.length, World.FixedStep);
         }
     }
 
@@ -205,7 +204,7 @@ namespace UnityEngine
                 if (t1 > near) { near = t1; axis = i; }
                 far = Math.Min(far, t2);
             }
-            if (near > far || far < 0) return false;
+            if (near < 0 || near > far) return false;
             var normal = Vector3.zero;
             if (axis == 0) normal.x = -Math.Sign(d[0]); else if (axis == 1) normal.y = -Math.Sign(d[1]); else normal.z = -Math.Sign(d[2]);
             hit = new RaycastHit { collider = this, distance = near, point = ray.origin + ray.direction * near, normal = normal };
