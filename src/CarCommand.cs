@@ -9,6 +9,7 @@ public class CarCommand : MonoBehaviour
     private cardrive _cardrive;
     private GameManager _gameManager;
     private int _lastMenuFrame = -1;
+    private static int _lastUiFrame = -1;
 
     void Awake()
     {
@@ -44,8 +45,16 @@ public class CarCommand : MonoBehaviour
         EventManager.Instance.Broadcast(new ShowMenuEvent(_cardrive.playerstate != PlayerStates.Menu));
     }
 
+    /// <summary>
+    /// Both split-screen cars see the same key; one press flips the boards once.
+    /// </summary>
     public void UiToggle()
     {
+        if (_lastUiFrame == Time.frameCount)
+        {
+            return;
+        }
+        _lastUiFrame = Time.frameCount;
         _gameManager.showGui = !_gameManager.showGui;
     }
 

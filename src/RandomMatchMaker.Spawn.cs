@@ -22,6 +22,7 @@ public partial class RandomMatchMaker
             PhotonNetwork.Destroy(_player2Car);
         }
         _player2Car = SpawnCar(car2Type, player2Name, p2camrig, true);
+        _player2Car.GetComponent<CarInput>().keyboard = false;
     }
 
     GameObject SpawnCar(string carType, string name, GameObject rig, bool player2)

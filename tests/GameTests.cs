@@ -78,9 +78,15 @@ public class GameTests
         Assert.Equal("BOB", second.LicencePlates[0].text);
         Assert.Equal(second.photonView.viewID, PhotonNetwork.player.CustomProperties["p2viewid"]);
         Assert.Equal("Bob", PhotonNetwork.player.CustomProperties["p2name"]);
-        game.Do("stick2 RightTrigger 1", "wait 0.1");
+        game.Do("stick2 RightTrigger 1", "key G");
         Assert.Equal(1f, second.GetComponent<CarPhysics>().accelInput);
         Assert.Equal(0f, Physics.accelInput);
+        Assert.True(Object.FindObjectOfType<GameManager>().showGui);
+        Input.Press(KeyCode.UpArrow);
+        game.Do("stick2 RightTrigger 0", "wait 0.1");
+        Assert.Equal(0f, second.GetComponent<CarPhysics>().accelInput);
+        Assert.Equal(1f, Physics.accelInput);
+        Input.Release(KeyCode.UpArrow);
         // A second choice replaces the second car.
         game.Do("click Car2Car", "wait 0.1");
         Assert.StartsWith("FRCar", Object.FindObjectsOfType<cardrive>().Single(c => c.Player2).name);
