@@ -171,7 +171,6 @@ namespace UnityEngine
     {
         public Vector3 velocity, angularVelocity, centerOfMass;
         public bool isKinematic;
-        public float mass = 1;
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
         public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
         public void MovePosition(Vector3 p) { transform.position = p; }

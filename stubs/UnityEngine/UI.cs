@@ -98,7 +98,7 @@ namespace UnityEngine.UI
         }
         public Selectable FindSelectableOnUp() { return FindSelectable(Vector3.up); }
         public Selectable FindSelectableOnDown() { return FindSelectable(Vector3.down); }
-        public Selectable FindSelectableOnLeft() { return FindSelectable(Vector3.left); }
+        public Selectable FindSelectableOnLeft() { return FindSelectable(-Vector3.right); }
         public Selectable FindSelectableOnRight() { return FindSelectable(Vector3.right); }
 
         Selectable FindSelectable(Vector3 dir)
