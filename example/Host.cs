@@ -50,8 +50,8 @@ public class Host
 
     public void Frame()
     {
-        var car = Car;
-        if (_moving && car != null)
+        var car = _moving ? Car : null;
+        if (car != null)
         {
             var body = car.GetComponent<Rigidbody>();
             body.velocity = car.transform.forward * _speed;

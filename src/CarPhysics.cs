@@ -35,6 +35,14 @@ public class CarPhysics : Photon.MonoBehaviour
         get { return carspeed * 2.23693629f; }
     }
 
+    /// <summary>
+    /// The speed in gear bands: NoOfGears equal bands of the top speed.
+    /// </summary>
+    private float SpeedInGears
+    {
+        get { return Mathf.Abs(CurrentSpeed / _cardrive.m_Topspeed) * _cardrive.NoOfGears; }
+    }
+
     void Awake()
     {
         _cardrive = GetComponent<cardrive>();
@@ -153,13 +161,9 @@ public class CarPhysics : Photon.MonoBehaviour
         _cardrive.playerstate = PlayerStates.Reset;
     }
 
-    /// <summary>
-    /// Gears split the top speed into NoOfGears equal bands.
-    /// </summary>
     public void GearChanging()
     {
-        float fraction = Mathf.Abs(CurrentSpeed / _cardrive.m_Topspeed);
-        _gear = Mathf.Clamp((int)(fraction * _cardrive.NoOfGears), 0, _cardrive.NoOfGears - 1);
+        _gear = Mathf.Clamp((int)SpeedInGears, 0, _cardrive.NoOfGears - 1);
     }
 
     /// <summary>
@@ -167,7 +171,6 @@ public class CarPhysics : Photon.MonoBehaviour
     /// </summary>
     public void CalculateRevs()
     {
-        float band = Mathf.Abs(CurrentSpeed / _cardrive.m_Topspeed) * _cardrive.NoOfGears - _gear;
-        Revs = Mathf.Clamp01(band) * _cardrive.m_RevRangeBoundary;
+        Revs = Mathf.Clamp01(SpeedInGears - _gear) * _cardrive.m_RevRangeBoundary;
     }
 }

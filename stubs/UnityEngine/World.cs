@@ -36,8 +36,13 @@ namespace UnityEngine
 
         internal static IEnumerable<Object> Live(Type type)
         {
-            return objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).Where(type.IsInstanceOfType)
-                .Concat(type == typeof(GameObject) ? objects.Where(o => o.activeInHierarchy) : Enumerable.Empty<Object>());
+            return objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).Where(type.IsInstanceOfType);
+        }
+
+        /// <summary>The scripts active now, as a list that later changes leave alone.</summary>
+        static List<MonoBehaviour> Active()
+        {
+            return objects.ToList().SelectMany(o => o.components.OfType<MonoBehaviour>().ToList()).Where(b => b.isActiveAndEnabled).ToList();
         }
 
         static IEnumerable<MonoBehaviour> Behaviours(GameObject root)
@@ -169,7 +174,7 @@ namespace UnityEngine
         /// <summary>Sends a message to every active script that has the method.</summary>
         public static void Broadcast(string method, params object[] args)
         {
-            foreach (var b in objects.ToList().SelectMany(o => o.components.OfType<MonoBehaviour>().ToList()).Where(b => b.isActiveAndEnabled))
+            foreach (var b in Active())
                 if (b.isActiveAndEnabled) Call(b, method, args);
         }
 
@@ -215,7 +220,7 @@ namespace UnityEngine
             Time.deltaTime = FixedStep;
             Time.time += FixedStep;
             Time.realtimeSinceStartup = Time.time;
-            var live = objects.ToList().SelectMany(o => o.components.OfType<MonoBehaviour>()).Where(b => b.isActiveAndEnabled).ToList();
+            var live = Active();
             foreach (var b in live.Where(b => !b.started))
                 if (b.isActiveAndEnabled) { b.started = true; Call(b, "Start"); }
             var actions = posted.ToList();
