@@ -124,7 +124,8 @@ public class Host
                 _moving = true;
                 if (Car != null) Car.GetComponent<Rigidbody>().velocity = Car.transform.forward * _speed;
                 break;
-            case "touch": Touch(arg); break;
+            case "touch": Touch(Car, arg); break;
+            case "touch2": Touch(UnityEngine.Object.FindObjectsOfType<cardrive>().FirstOrDefault(c => c.Player2), arg); break;
             case "show": Show(); break;
             default: _out.WriteLine("unknown command: " + line); break;
         }
@@ -173,9 +174,8 @@ public class Host
         Frame();
     }
 
-    void Touch(string name)
+    void Touch(cardrive car, string name)
     {
-        var car = Car;
         var other = GameObject.Find(name);
         if (car == null || other == null) { _out.WriteLine("no contact: " + name); return; }
         var collider = other.GetComponent<Collider>();

@@ -141,7 +141,9 @@ public static class Scenes
         Btn("QuitToMenu", game, 0, -100, menu, "QuitToMenu");
 
         Label("TxtLoading", Obj("Loading", pages).transform, "Loading...");
-        Label("TxtOldVersion", Obj("OldVersionPlay", pages).transform, "This version is out of date: update it to play online");
+        var oldVersion = Obj("OldVersionPlay", pages).transform;
+        Label("TxtOldVersion", oldVersion, "This version is out of date: update it to play online");
+        Btn("Back", oldVersion, 0, -50, menu, "ChangePage", "Play");
 
         menu.CarTurnTable = Obj("CarTurnTable", t).transform;
         foreach (var name in Cars)

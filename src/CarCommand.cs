@@ -36,13 +36,18 @@ public class CarCommand : MonoBehaviour
         _lastMenuFrame = Time.frameCount;
     }
 
+    /// <summary>
+    /// Opens the menu from Race and closes it from Menu; on the return path (Reset, GridReset) it
+    /// does nothing, as cardrive.OnShowMenu keeps only Race to restore.
+    /// </summary>
     public void MenuToggle()
     {
-        if (_lastMenuFrame == Time.frameCount)
+        PlayerStates state = _cardrive.playerstate;
+        if (_lastMenuFrame == Time.frameCount || (state != PlayerStates.Race && state != PlayerStates.Menu))
         {
             return;
         }
-        EventManager.Instance.Broadcast(new ShowMenuEvent(_cardrive.playerstate != PlayerStates.Menu));
+        EventManager.Instance.Broadcast(new ShowMenuEvent(state == PlayerStates.Race));
     }
 
     /// <summary>

@@ -59,13 +59,15 @@ public class CarPhysics : Photon.MonoBehaviour
         }
         carspeed = _rigidbody.velocity.magnitude;
 
-        if (_cardrive.playerstate == PlayerStates.Race)
-        {
-            ApplyInputs();
-        }
-        else if (_cardrive.playerstate == PlayerStates.Reset || _cardrive.playerstate == PlayerStates.GridReset)
+        // The return path moves the car itself; in every other state the inputs apply, which CarInput
+        // zeroes when the car is not driving.
+        if (_cardrive.playerstate == PlayerStates.Reset || _cardrive.playerstate == PlayerStates.GridReset)
         {
             FollowReturnPath();
+        }
+        else
+        {
+            ApplyInputs();
         }
     }
 
@@ -142,7 +144,7 @@ public class CarPhysics : Photon.MonoBehaviour
     {
         Vector3 resetPos = _cardrive.spawnPoint;
         Quaternion resetRot = Quaternion.Euler(0, transform.eulerAngles.y, 0);
-        foreach (GameObject checkpoint in _cardrive.Checkpoints ?? new GameObject[0])
+        foreach (GameObject checkpoint in _cardrive.Checkpoints)
         {
             if (checkpoint.name == "Checkpoint" + _cardrive.lastCheckpoint)
             {

@@ -201,6 +201,10 @@ public class GameManager : Photon.PunBehaviour {
 			{
 				photonView.RPC("requestNewMode", PhotonTargets.MasterClient, GameMode.Race, PhotonNetwork.playerName, 2);
 				myLastVoteTime = PhotonNetwork.time;
+                if (rm.splitscreenMode)
+                {
+                    photonView.RPC("submitVote", PhotonTargets.MasterClient);
+                }
 			}
 		}
 		if(!rm.splitscreenMode && Input.GetKeyUp(KeyCode.N))
@@ -373,13 +377,13 @@ public class GameManager : Photon.PunBehaviour {
 				foundTime = (double)myProperties[whichplayer+"avglap"];
 			}
 			if(foundTime>0 || currentMode == GameMode.Race) {
+				if(child.GetComponent<PhotonView>().isMine) pname = "** " + pname;
 				string origname = pname;
 				int counter = 1;
 				while(bestlaps.ContainsKey(pname)) {
 					pname = origname + " (" + (vid *counter) + ")";
 					counter++;
 				}
-				if(child.GetComponent<PhotonView>().isMine) pname = "** " + pname;
 				bestlaps.Add(pname,foundTime);
 			}
 		}

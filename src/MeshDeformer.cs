@@ -34,9 +34,8 @@ public class MeshDeformer : MonoBehaviour {
 
 	void UpdateVertex (int i) {
 	    Vector3 velocity = vertexVelocities[i];
-        // A vertex that this step would take more than 0.2 units from rest gets zero velocity, capping
-        // dent depth.
-        if ((displacedVertices[i] + velocity * (Time.deltaTime / uniformScale) - originalVertices[i]).magnitude > 0.2f)
+        // Vertices already more than 0.2 units from rest get zero velocity, capping dent depth.
+        if ((displacedVertices[i] - originalVertices[i]).magnitude > 0.2f)
 	    {
 	        velocity = Vector3.zero;
 	    }

@@ -412,11 +412,12 @@ public class cardrive : Photon.MonoBehaviour {
     }
 
     /// <summary>
-    /// Only the owner may network-destroy its car; other clients see it go through Photon.
+    /// Only the owner may network-destroy its car; other clients see it go through Photon. The
+    /// in-game Car page is the first player's choice, so a split-screen Player2 car stays.
     /// </summary>
     void OnChangeCar(ChangeCarEvent e)
     {
-        if (photonView.isMine)
+        if (photonView.isMine && !Player2)
         {
             PhotonNetwork.Destroy(photonView);
         }
@@ -585,7 +586,7 @@ public class cardrive : Photon.MonoBehaviour {
     /// </summary>
     void OnTriggerEnter(Collider other)
     {
-        if (!other.CompareTag("Checkpoint") || numOfCheckpoints == 0)
+        if (!other.CompareTag("Checkpoint"))
         {
             return;
         }

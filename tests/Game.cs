@@ -13,18 +13,22 @@ using Xunit;
 /// </summary>
 public class Game
 {
+    static readonly string PrefsFile = Path.Combine(Path.GetTempPath(), "fr-tests-" + Guid.NewGuid().ToString("N") + ".json");
     public readonly StringWriter Screen = new StringWriter();
     public readonly Host Host;
 
     public Game(bool splitscreen = false, bool keepPrefs = false)
     {
-        Environment.SetEnvironmentVariable("FR_PLAYERPREFS", Path.Combine(Path.GetTempPath(), "fr-tests-prefs.json"));
-        if (!keepPrefs)
-        {
-            PlayerPrefs.Reload();
-            PlayerPrefs.DeleteAll();
-        }
+        UsePrefs(keepPrefs);
         Host = new Host(Screen, splitscreen);
+    }
+
+    /// <summary>Points the PlayerPrefs at this run's own file, emptied unless kept; before every World.Reset.</summary>
+    public static void UsePrefs(bool keep = false)
+    {
+        Environment.SetEnvironmentVariable("FR_PLAYERPREFS", PrefsFile);
+        PlayerPrefs.Reload();
+        if (!keep) PlayerPrefs.DeleteAll();
     }
 
     /// <summary>Runs the commands, one a line, and gives what `show` then prints.</summary>

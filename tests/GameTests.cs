@@ -56,6 +56,7 @@ public class GameTests
     [Fact]
     public void TheGameSceneWithNoSessionMakesTheDeveloperSession()
     {
+        Game.UsePrefs();
         World.Reset();
         Scenes.Register(false);
         SceneManager.LoadScene(Scenes.Game);
@@ -107,10 +108,15 @@ public class GameTests
     public void EscapeOrStartOpensAndClosesTheMenuOnePressEach()
     {
         var game = Game.Driving();
-        Assert.Contains("Continue", game.Do("key Escape"));
+        Input.Press(KeyCode.UpArrow);
+        Input.Press(KeyCode.LeftArrow);
+        Assert.Contains("Continue", game.Do("wait 0.1", "key Escape", "wait 0.1"));
         Assert.Equal(PlayerStates.Menu, Game.Car.playerstate);
-        game.Do("hold UpArrow 0.2");
-        Assert.Equal(0f, Physics.accelInput);
+        // Under the menu the wheels keep no throttle or steering.
+        Assert.Equal(0f, Rear.leftWheel.motorTorque);
+        Assert.Equal(0f, Front.leftWheel.steerAngle);
+        Input.Release(KeyCode.UpArrow);
+        Input.Release(KeyCode.LeftArrow);
         Assert.DoesNotContain("Continue", game.Do("key Escape"));
         Assert.Equal(PlayerStates.Race, Game.Car.playerstate);
         Assert.Contains("Continue", game.Do("pad Start"));
@@ -119,17 +125,30 @@ public class GameTests
     }
 
     [Fact]
-    public void ResetToTrackLiftsTheCarOntoItsResetPointAndHoldsTheEngineBack()
+    public void TheMenuStaysShutOnTheReturnPathAndOpensAgainAfterIt()
     {
         var game = Game.Driving();
-        var spawn = Game.Car.spawnPoint;
-        Game.Car.transform.position = spawn + new Vector3(40, 0, 30);
+        game.Do("key Escape", "key Escape", "key R", "wait 0.5");
+        Assert.DoesNotContain("Continue", game.Do("key Escape", "wait 3"));
+        Assert.Equal(PlayerStates.Race, Game.Car.playerstate);
+        Assert.Contains("Continue", game.Do("key Escape"));
+        Assert.DoesNotContain("Continue", game.Do("key Escape", "key R"));
+        Assert.Equal(PlayerStates.Reset, Game.Car.playerstate);
+    }
+
+    [Fact]
+    public void ResetToTrackLiftsTheCarOntoTheLastCheckpointPassedAndHoldsTheEngineBack()
+    {
+        var game = Game.Driving();
+        var checkpoint = GameObject.Find("Checkpoint1").transform.position;
+        game.Do("touch Checkpoint0", "touch Checkpoint1");
+        Game.Car.transform.position = Game.Car.spawnPoint + new Vector3(40, 0, 30);
         game.Do("key Escape", "key DownArrow", "key Return", "wait 1");
         Assert.Equal(PlayerStates.Reset, Game.Car.playerstate);
-        Assert.Equal(spawn.y + 50, Game.Car.transform.position.y, 1);
+        Assert.Equal(checkpoint.y + 50, Game.Car.transform.position.y, 1);
         game.Do("wait 2.1");
         Assert.Equal(PlayerStates.Race, Game.Car.playerstate);
-        Assert.Equal(spawn, Game.Car.transform.position);
+        Assert.Equal(checkpoint, Game.Car.transform.position);
         Assert.False(Game.Car.GetComponent<Rigidbody>().isKinematic);
         game.Do("hold UpArrow 1");
         Assert.Equal(0f, Rear.leftWheel.motorTorque);
@@ -138,13 +157,18 @@ public class GameTests
     }
 
     [Fact]
-    public void ChangeCarReplacesTheCarAndQuitToMenuDisconnects()
+    public void ChangeCarReplacesTheFirstPlayersCarAndQuitToMenuDisconnects()
     {
-        var game = Game.Driving();
+        var game = Game.Driving("Ann", true);
+        // A click on empty space drops the game panel's selection, which the menu would keep.
+        game.Do("click Car2Car", "click");
         var old = Game.Car;
+        var second = Object.FindObjectsOfType<cardrive>().Single(c => c.Player2);
         game.Do("key Escape", "key DownArrow", "key DownArrow", "key Return", "key RightArrow", "key DownArrow", "key LeftArrow", "key DownArrow", "key Return", "wait 0.1");
         Assert.True(old == null);
         Assert.StartsWith("FRVan", Game.Car.name);
+        // The second player's car stays, with its camera rig.
+        Assert.True(second != null && second.GetComponentInChildren<Camera>() != null);
         Assert.Equal(CarColors.All.Last().Value, Game.Car.carParts[0].GetComponent<Renderer>().materials[0].color);
         Assert.Equal(PlayerStates.Race, Game.Car.playerstate);
         game.Do("key Escape", "key UpArrow", "key UpArrow", "key UpArrow", "key UpArrow", "key DownArrow", "key DownArrow", "key DownArrow", "key DownArrow", "key Return");
@@ -167,14 +191,17 @@ public class GameTests
 
         game.Do("speed 10", "wait 0.1");
         Input.Press(KeyCode.DownArrow);
-        Input.Press(KeyCode.LeftControl);
         game.Do("wait 0.1");
         Assert.Equal(0f, Rear.leftWheel.motorTorque);
         Assert.Equal(Game.Car.maxBraking, Front.leftWheel.brakeTorque);
-        Assert.True(Physics.handbrake);
         var brakeLight = Game.Car.brakelightObject.GetComponent<Renderer>().materials[0];
         Assert.Equal(Color.red, brakeLight.GetColor("_EmissionColor"));
         Input.Release(KeyCode.DownArrow);
+        // The handbrake holds the rear wheels only.
+        Input.Press(KeyCode.LeftControl);
+        game.Do("wait 0.1");
+        Assert.Equal(Game.Car.maxBraking, Rear.leftWheel.brakeTorque);
+        Assert.Equal(0f, Front.leftWheel.brakeTorque);
         Input.Release(KeyCode.LeftControl);
         game.Do("speed 0", "wait 0.1");
         Assert.Equal(Color.black, brakeLight.GetColor("_EmissionColor"));

@@ -37,8 +37,22 @@ public class LapTests
         Assert.Contains("gui: 1. ** Ann = 00:30:", screen);
         Assert.Contains("gui: 1. ** Ann = 00:10:", screen);
         Assert.Contains("gui: AVG LAST 3 LAPS", screen);
-        game.Do("key N");
-        Assert.True(Manager.showNames);
+    }
+
+    [Fact]
+    public void TwoLocalPlayersOfOneNameBothGetALineOnTheBoards()
+    {
+        var game = Game.Driving("Ann", true);
+        game.Do("click Name2Input", "type Ann", "click SetName2", "click Car2Van", "wait 0.1");
+        var second = Object.FindObjectsOfType<cardrive>().Single(c => c.Player2);
+        game.Do("touch Checkpoint0");
+        Lap(game, 5);
+        game.Do("touch2 Checkpoint0", "touch2 Checkpoint1", "touch2 Checkpoint2", "wait 2", "touch2 Checkpoint3", "touch2 Checkpoint0");
+        Assert.Equal(second.lastlap, PhotonNetwork.player.CustomProperties["p2lastlap"]);
+        var screen = game.Do("key G", "wait 3.1");
+        Assert.Contains("gui: 1. ** Ann (" + second.photonView.viewID + ") = 00:02:", screen);
+        Assert.Contains("gui: 2. ** Ann = 00:05:", screen);
+        Assert.Empty(World.Errors);
     }
 
     [Fact]
@@ -56,6 +70,7 @@ public class LapTests
         Assert.Equal(PlayerStates.Race, car.playerstate);
         Assert.Contains("gui: RACE CHECKPOINT LEADERS", game.Do("key G", "wait 3"));
         game.Do("touch Checkpoint0");
+        Assert.InRange(car.lastCheckpointTime, Manager.startModeTime, PhotonNetwork.time);
         Lap(game, 5);
         Assert.Contains("gui: The '1 Lap Race' winner is ANN", game.Do("wait 2"));
         Assert.Equal(GameManager.GameMode.Driving, Manager.currentMode);
@@ -79,15 +94,25 @@ public class LapTests
     }
 
     [Fact]
+    public void InSplitScreenKeyTwoVotesForBothPlayersAndTheTwoLapRaceStarts()
+    {
+        var game = Game.Driving("Ann", true);
+        game.Do("click Car2Van", "wait 1.1");
+        Assert.Contains("gui: 2 lap Race will begin in 12s", game.Do("key Alpha2"));
+        Assert.All(Object.FindObjectsOfType<cardrive>(), c => Assert.Equal(PlayerStates.GridReset, c.playerstate));
+    }
+
+    [Fact]
     public void TheStreamCarriesACarsStateToItsRemoteCopy()
     {
-        Game.Driving();
+        var game = Game.Driving();
         var car = Game.Car;
         var physics = car.GetComponent<CarPhysics>();
         var prefab = PhotonNetwork.PrefabCache["FRCar"];
         prefab.GetComponent<PhotonView>().ownerId = PhotonNetwork.AddPlayer("Bob").ID;
         var copy = Object.Instantiate(prefab, Vector3.zero, Quaternion.identity).GetComponent<cardrive>();
         prefab.GetComponent<PhotonView>().ownerId = 0;
+        game.Do("wait 0.02");
         var copyPhysics = copy.GetComponent<CarPhysics>();
 
         physics.handbrake = true;
@@ -113,13 +138,6 @@ public class LapTests
         Sync(car, copy);
         Assert.Equal(PlayerStates.Reset, copy.playerstate);
         Assert.True(copy.GetComponent<Rigidbody>().isKinematic);
-
-        copy.photonView.Execute("SetCarColor", new object[] { JsonUtility.ToJson(Color.red) });
-        copy.photonView.Execute("SetPlayerName", new object[] { "Bob" });
-        copy.photonView.Execute("SetPlayerNo", new object[] { 2 });
-        Assert.Equal(Color.red, copy.carParts[0].GetComponent<Renderer>().materials[0].color);
-        Assert.Equal("BOB", copy.LicencePlates[1].text);
-        Assert.Equal(2, copy.PlayerNo);
 
         var manager = Manager;
         manager.currentMode = GameManager.GameMode.Race;

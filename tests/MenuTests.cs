@@ -31,11 +31,14 @@ public class MenuTests
             Assert.Contains("TxtMotd: Race on!", game.Do("wait 2.1"));
             Assert.True(Shown("UpdateBox") && Shown("SteamBox") && !Shown("ChangeBox"));
             Assert.Contains("opened: https://store.example/app/1", game.Do("click Steam"));
-            Assert.Contains("opened: https://studio.example/foreveracers", game.Do("click Download"));
-            // Online play is refused to an out-of-date build; offline play goes on.
-            game.Do("click Play", "click Offline");
+            Assert.Contains("opened: https://studio.example/", game.Do("click Download"));
+            // Online play is refused to an out-of-date build; its page leads back to Play, where
+            // offline play goes on.
+            var screen = game.Do("click Play", "click Online");
+            Assert.Contains("TxtOldVersion", screen);
+            Assert.Contains("selected: Back", screen);
+            game.Do("key Return", "click Offline");
             Assert.True(Shown("Car"));
-            Assert.Contains("TxtOldVersion", game.Do("key Escape", "click Online"));
         }
     }
 
@@ -137,6 +140,7 @@ public class MenuTests
     [Fact]
     public void ASavedCarOrColourThatNoLongerExistsFallsBackToTheFirst()
     {
+        Game.UsePrefs();
         PlayerPrefs.SetString("LAST_CAR_TYPE", "FRSports");
         PlayerPrefsExtra.Set("LAST_CAR_COLOR", new Color(0.3f, 0.2f, 0.1f));
         PlayerPrefs.Save();

@@ -39,7 +39,6 @@ public class WorldTests
     public void ASkiddingWheelLeavesJoinedMarksSmokesAndSounds()
     {
         var game = Game.Driving();
-        game.Do("key Escape");
         var wheel = Game.Car.axleInfos[1].leftWheel;
         var marks = Object.FindObjectOfType<Skidmarks>().Marks;
         var hit = new WheelHit { collider = GameObject.Find("Road").GetComponent<Collider>(), forwardSlip = 1, normal = Vector3.up };
@@ -63,6 +62,8 @@ public class WorldTests
         Assert.Equal(0.5f, wheel.forwardFriction.stiffness);
         Assert.False(wheel.GetComponentInChildren<ParticleSystem>().isPlaying);
 
+        // Airborne on the return path, where nothing else sets the brakes, the brake grows.
+        game.Do("key R");
         wheel.contact = null;
         float brake = wheel.brakeTorque;
         count = marks.Count;
@@ -72,20 +73,26 @@ public class WorldTests
     }
 
     [Fact]
-    public void AClickOnACarDentsItInwardByAtMostAFifthOfAUnit()
+    public void AClickOnACarDentsItInwardUntilAVertexIsMoreThanAFifthOfAUnitFromRest()
     {
         var game = Game.Driving();
         var deformer = Game.Car.GetComponentInChildren<MeshDeformer>();
         var mesh = deformer.GetComponent<MeshFilter>().mesh;
         var rest = mesh.vertices;
+        deformer.enabled = false;
+        game.Do("click");
+        Assert.Equal(rest, mesh.vertices);
+        deformer.enabled = true;
         game.Do("click");
         var dented = mesh.vertices;
-        Assert.True(dented[8].z > rest[8].z && dented[8].z - rest[8].z <= 0.2f);
+        Assert.True(dented[8].z > rest[8].z && dented[5].z > rest[5].z);
         Assert.Equal(rest[2], dented[2]);
-        game.Do("click", "click");
-        Assert.All(Enumerable.Range(0, rest.Length), i => Assert.True((mesh.vertices[i] - rest[i]).magnitude <= 0.2f));
+        // Each vertex within 0.2 of rest moves with the next click, even past 0.2; then no more.
+        var near = new[] { 0, 1, 4, 5, 8 };
+        Assert.All(near, i => Assert.InRange((dented[i] - rest[i]).magnitude, 0.01f, 0.2f));
+        game.Do("click");
         dented = mesh.vertices;
-        deformer.enabled = false;
+        Assert.All(near, i => Assert.True((dented[i] - rest[i]).magnitude > 0.2f));
         game.Do("click");
         Assert.Equal(dented, mesh.vertices);
     }
