@@ -183,8 +183,8 @@ public class Host
         if (collider != null && collider.isTrigger) car.gameObject.SendMessage("OnTriggerEnter", collider);
         else
         {
-            car.gameObject.SendMessage("OnCollisionEnter", new Collision { collider = collider, relativeVelocity = velocity });
-            other.SendMessage("OnCollisionEnter", new Collision { collider = car.GetComponentInChildren<Collider>(), relativeVelocity = -velocity });
+            car.gameObject.SendMessage("OnCollisionEnter", new Collision { relativeVelocity = velocity });
+            other.SendMessage("OnCollisionEnter", new Collision { relativeVelocity = -velocity });
         }
         Frame();
     }

@@ -37,8 +37,6 @@ public class Skidmarks : MonoBehaviour
 {
     public struct Mark
     {
-        public Vector3 Point, Normal;
-        public float Intensity;
         public int LastIndex;
     }
 
@@ -47,7 +45,7 @@ public class Skidmarks : MonoBehaviour
 
     public int AddSkidMark(Vector3 pos, Vector3 normal, float intensity, int lastIndex)
     {
-        Marks.Add(new Mark { Point = pos, Normal = normal, Intensity = intensity, LastIndex = lastIndex });
+        Marks.Add(new Mark { LastIndex = lastIndex });
         return Marks.Count - 1;
     }
 }

@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace XboxCtrlrInput
 {
-    public enum XboxController { Any, First, Second, Third, Fourth }
+    public enum XboxController { Any, First, Second }
     public enum XboxButton { A, B, X, Y, Start, Back }
     public enum XboxAxis { LeftStickX, LeftStickY, LeftTrigger, RightTrigger }
     public enum XboxDPad { Up, Down, Left, Right }
@@ -20,8 +20,8 @@ namespace XboxCtrlrInput
 
     public static class XCI
     {
-        /// <summary>Host side: the four pads, First to Fourth.</summary>
-        public static readonly XboxPad[] Pads = { new XboxPad(), new XboxPad(), new XboxPad(), new XboxPad() };
+        /// <summary>Host side: the two pads, First and Second.</summary>
+        public static readonly XboxPad[] Pads = { new XboxPad(), new XboxPad() };
 
         static IEnumerable<XboxPad> Of(XboxController c) { return c == XboxController.Any ? Pads : new[] { Pads[(int)c - 1] }; }
 

@@ -39,7 +39,7 @@ namespace Photon
 [AttributeUsage(AttributeTargets.Method)]
 public class PunRPC : Attribute { }
 
-public enum PhotonTargets { All, Others, MasterClient, AllBuffered, OthersBuffered }
+public enum PhotonTargets { All, MasterClient, AllBuffered }
 
 public struct PhotonMessageInfo { }
 
@@ -94,8 +94,6 @@ public class PhotonView : Photon.MonoBehaviour
 
     public void RPC(string methodName, PhotonTargets target, params object[] parameters)
     {
-        if (target == PhotonTargets.AllBuffered || target == PhotonTargets.OthersBuffered)
-            PhotonNetwork.buffered.Add(Tuple.Create(this, methodName, parameters));
         if (target == PhotonTargets.All || target == PhotonTargets.AllBuffered || (target == PhotonTargets.MasterClient && PhotonNetwork.isMasterClient))
             Execute(methodName, parameters);
     }
@@ -124,7 +122,6 @@ public static class PhotonNetwork
     static bool _offline, _online, _inRoom;
     static int _lastViewId;
     static readonly List<PhotonPlayer> others = new List<PhotonPlayer>();
-    internal static readonly List<Tuple<PhotonView, string, object[]>> buffered = new List<Tuple<PhotonView, string, object[]>>();
 
     /// <summary>Host side: the prefabs that PhotonNetwork.Instantiate makes by name (the engine's Resources).</summary>
     public static readonly Dictionary<string, GameObject> PrefabCache = new Dictionary<string, GameObject>();
@@ -177,7 +174,6 @@ public static class PhotonNetwork
         bool was = connected;
         _offline = _online = _inRoom = false;
         others.Clear();
-        buffered.Clear();
         if (was) World.Broadcast("OnDisconnectedFromPhoton");
     }
 
@@ -194,11 +190,7 @@ public static class PhotonNetwork
     }
 
     public static void Destroy(PhotonView view) { Destroy(view.gameObject); }
-    public static void Destroy(GameObject go)
-    {
-        buffered.RemoveAll(b => b.Item1.gameObject == go);
-        UnityEngine.Object.Destroy(go);
-    }
+    public static void Destroy(GameObject go) { UnityEngine.Object.Destroy(go); }
 
     /// <summary>Host side: another player joins the room, or leaves it.</summary>
     public static PhotonPlayer AddPlayer(string nickName)
@@ -219,7 +211,6 @@ public static class PhotonNetwork
         _offline = _online = _inRoom = false;
         _lastViewId = 0;
         others.Clear();
-        buffered.Clear();
         player = new PhotonPlayer(1);
         networkingPeer = new NetworkingPeer();
         ServerTimeOffset = 1500;

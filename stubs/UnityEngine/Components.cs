@@ -22,7 +22,7 @@ namespace UnityEngine
         }
     }
 
-    public enum LightType { Spot, Directional, Point, Area }
+    public enum LightType { Spot, Directional, Point }
 
     public class Light : Behaviour
     {
@@ -53,15 +53,13 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         public Material[] sharedMaterials = new Material[0];
         [NonSerialized] Material[] _materials;
         public Material[] materials
         {
             get { return _materials ?? (_materials = sharedMaterials.Select(m => new Material(m) { name = m.name + " (Instance)" }).ToArray()); }
-            set { _materials = value; }
         }
-        public Material material { get { return materials.FirstOrDefault(); } set { materials = new[] { value }; } }
+        public Material material { get { return materials.FirstOrDefault(); } }
     }
 
     public class MeshRenderer : Renderer { }
@@ -80,22 +78,16 @@ namespace UnityEngine
         public Mesh mesh
         {
             get { return _mesh ?? (_mesh = sharedMesh == null ? new Mesh() : new Mesh { name = sharedMesh.name + " Instance", vertices = sharedMesh.vertices }); }
-            set { _mesh = value; }
         }
     }
 
-    public class Texture : Object
-    {
-        public int width, height;
-    }
+    public class Texture : Object { }
 
     public class Texture2D : Texture
     {
         Color[][] _mips;
         public Texture2D(int width, int height, bool mipChain = true)
         {
-            this.width = width;
-            this.height = height;
             var mips = new List<Color[]>();
             for (int w = width, h = height; ; w = Math.Max(1, w / 2), h = Math.Max(1, h / 2))
             {
@@ -172,14 +164,14 @@ namespace UnityEngine
         public Vector3 velocity, angularVelocity, centerOfMass;
         public bool isKinematic;
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-        public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
+        public Quaternion rotation { get { return transform.rotation; } }
         public void MovePosition(Vector3 p) { transform.position = p; }
         public void MoveRotation(Quaternion r) { transform.rotation = r; }
     }
 
     public class Collider : Component
     {
-        public bool enabled = true, isTrigger;
+        public bool isTrigger;
         internal virtual bool Raycast(Ray ray, out RaycastHit hit) { hit = default(RaycastHit); return false; }
     }
 
@@ -213,7 +205,7 @@ namespace UnityEngine
 
     public struct WheelFrictionCurve
     {
-        public float extremumSlip, extremumValue, asymptoteSlip, asymptoteValue, stiffness;
+        public float extremumSlip, stiffness;
     }
 
     public struct WheelHit
@@ -226,8 +218,8 @@ namespace UnityEngine
     public class WheelCollider : Collider
     {
         public float motorTorque, brakeTorque, steerAngle;
-        public WheelFrictionCurve forwardFriction = new WheelFrictionCurve { extremumSlip = 0.4f, extremumValue = 1, asymptoteSlip = 0.8f, asymptoteValue = 0.5f, stiffness = 1 };
-        public WheelFrictionCurve sidewaysFriction = new WheelFrictionCurve { extremumSlip = 0.2f, extremumValue = 1, asymptoteSlip = 0.5f, asymptoteValue = 0.75f, stiffness = 1 };
+        public WheelFrictionCurve forwardFriction = new WheelFrictionCurve { extremumSlip = 0.4f, stiffness = 1 };
+        public WheelFrictionCurve sidewaysFriction = new WheelFrictionCurve { extremumSlip = 0.2f, stiffness = 1 };
         /// <summary>Host side: the wheel's contact with the ground, as the physics engine finds it; null in the air.</summary>
         [NonSerialized] public WheelHit? contact;
         public bool GetGroundHit(out WheelHit hit)
@@ -240,8 +232,6 @@ namespace UnityEngine
     public class Collision
     {
         public Vector3 relativeVelocity { get; set; }
-        public Collider collider { get; set; }
-        public GameObject gameObject { get { return collider.gameObject; } }
     }
 
     public struct Ray
@@ -264,7 +254,7 @@ namespace UnityEngine
             hitInfo = default(RaycastHit);
             bool any = false;
             foreach (Collider c in World.Live(typeof(Collider)))
-                if (c.enabled && c.Raycast(ray, out var h) && (!any || h.distance < hitInfo.distance)) { hitInfo = h; any = true; }
+                if (c.Raycast(ray, out var h) && (!any || h.distance < hitInfo.distance)) { hitInfo = h; any = true; }
             return any;
         }
     }

@@ -8,10 +8,8 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None, Return, Escape, Space, UpArrow, DownArrow, LeftArrow, RightArrow, KeypadEnter,
-        A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        Keypad0, Keypad1, Keypad2, Keypad3, Keypad4, Keypad5, Keypad6, Keypad7, Keypad8, Keypad9,
+        Return, Escape, UpArrow, DownArrow, LeftArrow, RightArrow, KeypadEnter,
+        A, D, G, N, R, S, W, Y, Alpha1, Alpha2, Keypad1, Keypad2,
         LeftShift, LeftControl, LeftAlt, Mouse0, Mouse1, Mouse2
     }
 
@@ -33,7 +31,6 @@ namespace UnityEngine
         public static void Press(KeyCode key) { if (held.Add(key)) down.Add(key); }
         public static void Release(KeyCode key) { if (held.Remove(key)) up.Add(key); }
 
-        public static bool GetKey(KeyCode key) { return held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
         public static bool GetMouseButtonUp(int button) { return up.Contains(KeyCode.Mouse0 + button); }
@@ -57,7 +54,7 @@ namespace UnityEngine
         internal static void Reset() { held.Clear(); EndFrame(); joystickNames = new string[0]; mousePosition = Vector3.zero; }
     }
 
-    public enum CursorLockMode { None, Locked, Confined }
+    public enum CursorLockMode { None }
 
     public static class Cursor
     {

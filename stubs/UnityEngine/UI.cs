@@ -8,8 +8,6 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
-
     public class UnityEvent
     {
         [Serializable]
@@ -21,9 +19,6 @@ namespace UnityEngine.Events
         }
 
         readonly List<PersistentCall> _persistent = new List<PersistentCall>();
-        readonly List<UnityAction> _listeners = new List<UnityAction>();
-
-        public void AddListener(UnityAction call) { _listeners.Add(call); }
         /// <summary>Host side: a call wired in the scene, as the inspector stores it; Instantiate points it into the copy.</summary>
         public void AddPersistentListener(Object target, string method, params object[] args)
         {
@@ -35,7 +30,6 @@ namespace UnityEngine.Events
                 if (p.target)
                     p.target.GetType().GetMethod(p.method, BindingFlags.Instance | BindingFlags.Public, null, p.args.Select(a => a.GetType()).ToArray(), null)
                         .Invoke(p.target, p.args);
-            foreach (var l in _listeners.ToList()) l();
         }
     }
 }
@@ -90,8 +84,6 @@ namespace UnityEngine.UI
 
     public class Selectable : MonoBehaviour
     {
-        public bool interactable = true;
-
         public void Select()
         {
             if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject);
@@ -107,7 +99,7 @@ namespace UnityEngine.UI
             float bestScore = float.NegativeInfinity;
             foreach (Selectable s in World.Live(typeof(Selectable)))
             {
-                if (s == this || !s.isActiveAndEnabled || !s.interactable) continue;
+                if (s == this || !s.isActiveAndEnabled) continue;
                 var v = s.transform.position - transform.position;
                 float dot = Vector3.Dot(dir, v);
                 if (dot <= 0) continue;

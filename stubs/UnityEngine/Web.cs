@@ -14,7 +14,6 @@ namespace UnityEngine
     public class WWW
     {
         public string text { get; private set; }
-        public string error { get; private set; }
         public bool isDone { get; private set; }
         public Dictionary<string, string> responseHeaders { get; private set; }
 
@@ -25,7 +24,6 @@ namespace UnityEngine
             var server = Environment.GetEnvironmentVariable("FR_WEB_SERVER");
             if (string.IsNullOrEmpty(server))
             {
-                error = "Cannot resolve destination host";
                 isDone = true;
                 return;
             }
@@ -37,12 +35,11 @@ namespace UnityEngine
                     text = response.Content.ReadAsStringAsync().Result;
                     foreach (var h in response.Headers.Concat(response.Content.Headers))
                         responseHeaders[h.Key] = string.Join(", ", h.Value);
-                    if (!response.IsSuccessStatusCode) error = (int)response.StatusCode + " " + response.ReasonPhrase;
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                error = (e.InnerException ?? e).Message;
+                // A request that fails leaves the text empty, as with no network.
             }
             isDone = true;
         }
