@@ -412,8 +412,8 @@ public class cardrive : Photon.MonoBehaviour {
     }
 
     /// <summary>
-    /// Only the owner may network-destroy its car; other clients see it go through Photon. The
-    /// in-game Car page is the first player's choice, so a split-screen Player2 car stays.
+    /// Only the owner may network-destroy its car; other clients see it go through Photon.
+    /// A split-screen Player2 car stays: the in-game Car page is the first player's choice.
     /// </summary>
     void OnChangeCar(ChangeCarEvent e)
     {
