@@ -81,8 +81,17 @@ public class Host
         for (int i = (int)Math.Round(seconds / World.FixedStep); i > 0 && !Quit; i--) Frame();
     }
 
-    /// <summary>Runs one command of the player's input.</summary>
+    /// <summary>Runs one command of the player's input; a line it can't read is an unknown command.</summary>
     public void Do(string line)
+    {
+        try { Command(line); }
+        catch (Exception e) when (e is ArgumentException || e is FormatException || e is IndexOutOfRangeException)
+        {
+            _out.WriteLine("unknown command: " + line.Trim());
+        }
+    }
+
+    void Command(string line)
     {
         line = line.Trim();
         if (line.Length == 0 || line.StartsWith("#")) return;
@@ -101,8 +110,9 @@ public class Host
                 break;
             case "hold":
                 var held = Parse<KeyCode>(parts[0]);
+                var seconds = Number(parts[1]);
                 Input.Press(held);
-                Wait(Number(parts[1]));
+                Wait(seconds);
                 Input.Release(held);
                 Frame();
                 break;

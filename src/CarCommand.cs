@@ -37,8 +37,9 @@ public class CarCommand : MonoBehaviour
     }
 
     /// <summary>
-    /// Opens the menu from Race and closes it from Menu; on the return path (Reset, GridReset) it
-    /// does nothing, as cardrive.OnShowMenu keeps only Race to restore.
+    /// Opens the menu from Race and closes it from Menu; while any car of this client is on the
+    /// return path (Reset, GridReset) it does nothing, as cardrive.OnShowMenu keeps only Race to
+    /// restore and the menu reaches every car of this client.
     /// </summary>
     public void MenuToggle()
     {
@@ -46,6 +47,13 @@ public class CarCommand : MonoBehaviour
         if (_lastMenuFrame == Time.frameCount || (state != PlayerStates.Race && state != PlayerStates.Menu))
         {
             return;
+        }
+        foreach (cardrive car in FindObjectsOfType<cardrive>())
+        {
+            if (car.photonView.isMine && (car.playerstate == PlayerStates.Reset || car.playerstate == PlayerStates.GridReset))
+            {
+                return;
+            }
         }
         EventManager.Instance.Broadcast(new ShowMenuEvent(state == PlayerStates.Race));
     }

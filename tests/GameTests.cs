@@ -137,6 +137,19 @@ public class GameTests
     }
 
     [Fact]
+    public void InSplitScreenTheMenuStaysShutWhileEitherCarIsOnItsReturnPath()
+    {
+        var game = Game.Driving("Ann", true);
+        game.Do("click Car2Car", "click", "key Escape", "key Escape", "pad2 Back", "wait 0.5");
+        var second = Object.FindObjectsOfType<cardrive>().Single(c => c.Player2);
+        Assert.DoesNotContain("Continue", game.Do("pad Start", "wait 3.5"));
+        Assert.Equal(PlayerStates.Race, second.playerstate);
+        Assert.Contains("Continue", game.Do("pad2 Start"));
+        Assert.DoesNotContain("Continue", game.Do("pad Start"));
+        Assert.Equal(PlayerStates.Race, second.playerstate);
+    }
+
+    [Fact]
     public void ResetToTrackLiftsTheCarOntoTheLastCheckpointPassedAndHoldsTheEngineBack()
     {
         var game = Game.Driving();
