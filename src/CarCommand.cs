@@ -43,8 +43,7 @@ public class CarCommand : MonoBehaviour
     /// </summary>
     public void MenuToggle()
     {
-        PlayerStates state = _cardrive.playerstate;
-        if (_lastMenuFrame == Time.frameCount || (state != PlayerStates.Race && state != PlayerStates.Menu))
+        if (_lastMenuFrame == Time.frameCount)
         {
             return;
         }
@@ -55,7 +54,7 @@ public class CarCommand : MonoBehaviour
                 return;
             }
         }
-        EventManager.Instance.Broadcast(new ShowMenuEvent(state == PlayerStates.Race));
+        EventManager.Instance.Broadcast(new ShowMenuEvent(_cardrive.playerstate == PlayerStates.Race));
     }
 
     /// <summary>
