@@ -217,6 +217,7 @@ public static class Scenes
         }
         Obj("Road", null, 0, 19, 0, "Road").AddComponent<BoxCollider>().size = new Vector3(1000, 1, 1000);
         Obj("Ground", null, 0, 18, 0, "Ground").AddComponent<BoxCollider>().size = new Vector3(4000, 1, 4000);
+        for (int i = 1; i <= 2; i++) Obj("Snowman" + i, null, -30 * i, 20, 30, "Snowman");
         var broken = World.Prefab(() => Obj("FenceBroken"));
         var fence = Obj("Fence", null, 30, 20, 30).AddComponent<Hit>();
         fence.gameObject.AddComponent<BoxCollider>();

@@ -21,7 +21,7 @@ public static class CarColors
     {
         List<CarColor> carColors = new List<CarColor>();
 
-        carColors.Add(new CarColor("Orange", new Color32(250, 115, 0,0)));
+        carColors.Add(new CarColor("Orange", new Color32(250, 115, 0,255)));
         carColors.Add(new CarColor("Blue", Color.blue));
         carColors.Add(new CarColor("Red", Color.red));
         carColors.Add(new CarColor("Green", Color.green));

@@ -65,6 +65,7 @@ public class GameManager : Photon.PunBehaviour {
 	}
 	void Start () {
 		rm = gameObject.GetComponent<RandomMatchMaker>();
+		snowmen = GameObject.FindGameObjectsWithTag("Snowman").Length;
         showGui = false;
         if (rm.splitscreenMode) showNames = false;
         SetupMenu();
@@ -228,6 +229,7 @@ public class GameManager : Photon.PunBehaviour {
 		if(modeVotes > (playerCount/2.0f)) {
 			currentMode = voteMode;
 			raceModeLaps = voteModeLaps;
+			modeVotes = 0; // a vote that arrives after the start counts for no new race
 			prepNewMode(); // tells everyone to start
 		}
 	}
@@ -395,7 +397,7 @@ public class GameManager : Photon.PunBehaviour {
 			bestLapToshow.Clear();
 			foreach(var player in sorted ) {
 				TimeSpan t = TimeSpan.FromSeconds(player.Value);
-				string formatTimeSpan = string.Format("{0:00}:{1:00}:{2:0}", t.Minutes, t.Seconds, t.Milliseconds);
+				string formatTimeSpan = string.Format("{0:00}:{1:00}:{2:000}", t.Minutes, t.Seconds, t.Milliseconds);
 				if(player.Key.StartsWith("** ")) {
 					if(indx>limitlist) bestLapToshow.Add("   -------------");
 					bestLapToshow.Add((indx + 1) + ". "  + player.Key + " = " + formatTimeSpan);
@@ -415,7 +417,7 @@ public class GameManager : Photon.PunBehaviour {
 					}
 				} else {
 					TimeSpan t = TimeSpan.FromSeconds(player.Value);
-					string formatTimeSpan = string.Format("{0:00}:{1:00}:{2:0}", t.Minutes, t.Seconds, t.Milliseconds);
+					string formatTimeSpan = string.Format("{0:00}:{1:00}:{2:000}", t.Minutes, t.Seconds, t.Milliseconds);
 					if(player.Key.StartsWith("** ")) {
 						if(indx>limitlist) lastLapToshow.Add("   -------------");
 						lastLapToshow.Add((indx + 1) + ". "  + player.Key + " = " + formatTimeSpan);
@@ -428,7 +430,7 @@ public class GameManager : Photon.PunBehaviour {
 			bestAvgToshow.Clear();
 			foreach(var player in sorted ) {
 				TimeSpan t = TimeSpan.FromSeconds(player.Value);
-				string formatTimeSpan = string.Format("{0:00}:{1:00}:{2:0}", t.Minutes, t.Seconds, t.Milliseconds);
+				string formatTimeSpan = string.Format("{0:00}:{1:00}:{2:000}", t.Minutes, t.Seconds, t.Milliseconds);
 				if(player.Key.StartsWith("** ")) {
 					if(indx>limitlist) bestAvgToshow.Add("   -------------");
 					bestAvgToshow.Add((indx + 1) + ". "  + player.Key + " = " + formatTimeSpan);

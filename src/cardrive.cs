@@ -439,14 +439,14 @@ public class cardrive : Photon.MonoBehaviour {
 
     void OnShowMenu(ShowMenuEvent e)
     {
-        // Opening the menu during a race stores Race to restore later; closing restores it unless
-        // a reset is under way.
+        // Opening the menu during a race stores Race to restore later, and from any other state
+        // changes nothing; closing restores it unless a reset is under way.
         if (e.Show && playerstate == PlayerStates.Race)
         {
             prevplayerstate = playerstate;
             playerstate = PlayerStates.Menu;
         }
-        else if (playerstate != PlayerStates.GridReset && playerstate != PlayerStates.Reset)
+        else if (!e.Show && playerstate != PlayerStates.GridReset && playerstate != PlayerStates.Reset)
         {
             playerstate = prevplayerstate;
             prevplayerstate = PlayerStates.Menu;
@@ -469,20 +469,20 @@ public class cardrive : Photon.MonoBehaviour {
 
             TimeSpan t = TimeSpan.FromSeconds(currentlap);
 
-            // The third field prints raw milliseconds, so 1:05.250 shows as "01:05:250".
-            string xcurrrentlap = string.Format("{0:00}:{1:00}:{2:0}", t.Minutes, t.Seconds, t.Milliseconds);
+            // The third field prints milliseconds in three digits, so 1:05.050 shows as "01:05:050".
+            string xcurrrentlap = string.Format("{0:00}:{1:00}:{2:000}", t.Minutes, t.Seconds, t.Milliseconds);
             GUI.Label(new Rect(Screen.width - 290, Screen.height - 70, 280, 50), "current lap = " + xcurrrentlap);
             if (lastlap > 0)
             {
                 t = TimeSpan.FromSeconds(lastlap);
-                xcurrrentlap = string.Format("{0:00}:{1:00}:{2:0}", t.Minutes, t.Seconds, t.Milliseconds);
+                xcurrrentlap = string.Format("{0:00}:{1:00}:{2:000}", t.Minutes, t.Seconds, t.Milliseconds);
                 GUI.Label(new Rect(Screen.width - 290, Screen.height - 60, 280, 50), "last lap = " + xcurrrentlap);
             }
             if (bestlap > 0.0)
             {
 
                 t = TimeSpan.FromSeconds(bestlap);
-                xcurrrentlap = string.Format("{0:00}:{1:00}:{2:0}", t.Minutes, t.Seconds, t.Milliseconds);
+                xcurrrentlap = string.Format("{0:00}:{1:00}:{2:000}", t.Minutes, t.Seconds, t.Milliseconds);
                 GUI.Label(new Rect(Screen.width - 290, Screen.height - 50, 280, 50), "best lap = " + xcurrrentlap);
             }
             if (lapcount > 0)
@@ -492,7 +492,7 @@ public class cardrive : Photon.MonoBehaviour {
             if (lapcount >= lapstoavg)
             {
                 t = TimeSpan.FromSeconds(avglap);
-                xcurrrentlap = string.Format("{0:00}:{1:00}:{2:0}", t.Minutes, t.Seconds, t.Milliseconds);
+                xcurrrentlap = string.Format("{0:00}:{1:00}:{2:000}", t.Minutes, t.Seconds, t.Milliseconds);
                 GUI.Label(new Rect(Screen.width - 290, Screen.height - 30, 280, 50), "average lap = " + xcurrrentlap);
             }
         }

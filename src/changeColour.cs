@@ -6,6 +6,8 @@ public class changeColour : PunBehaviour
 {
 	public GameObject[] changecolourobjects;
 
+	private Texture2D recolouredTexture;
+
 	private void Start()
 	{
 	}
@@ -17,6 +19,12 @@ public class changeColour : PunBehaviour
 		// asset; it must be readable for GetPixels to work.
 		Texture2D texture2D = UnityEngine.Object.Instantiate<Texture>(renderer.material.mainTexture) as Texture2D;
 		renderer.material.mainTexture = texture2D;
+		// The copy from an earlier recolour is no longer shown; the shared asset is never destroyed.
+		if (this.recolouredTexture != null)
+		{
+			UnityEngine.Object.Destroy(this.recolouredTexture);
+		}
+		this.recolouredTexture = texture2D;
 		for (int i = 0; i < texture2D.mipmapCount; i++)
 		{
 			Color[] pixels = texture2D.GetPixels(i);

@@ -147,6 +147,9 @@ public class GameTests
         Assert.Contains("Continue", game.Do("pad2 Start"));
         Assert.DoesNotContain("Continue", game.Do("pad Start"));
         Assert.Equal(PlayerStates.Race, second.playerstate);
+        // A second car chosen under the open menu opens it again: the first car stays in Menu.
+        game.Do("key Escape", "click Car2Van", "pad2 Start", "click Continue");
+        Assert.All(Object.FindObjectsOfType<cardrive>(), c => Assert.Equal(PlayerStates.Race, c.playerstate));
     }
 
     [Fact]

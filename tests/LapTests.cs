@@ -89,6 +89,10 @@ public class LapTests
         Assert.Contains("gui: Press Y to accept challenge!", screen);
         Assert.Contains("gui: 2 lap Race will begin in 11s", game.Do("key Y"));
         Assert.All(Object.FindObjectsOfType<cardrive>(), c => Assert.Equal(PlayerStates.GridReset, c.playerstate));
+        // A late vote from a lagging client starts no race again.
+        var start = Manager.startModeTime;
+        Manager.photonView.RPC("submitVote", PhotonTargets.MasterClient);
+        Assert.Equal(start, Manager.startModeTime);
         Assert.Contains("gui: The game mode has expired, back to driving!", game.Do("wait 312.1"));
         Assert.Equal(GameManager.GameMode.Driving, Manager.currentMode);
     }

@@ -25,7 +25,7 @@ public class MenuTests
     public void TheWebCheckShowsTheMessageTheUpdateAndTheSteamLink()
     {
         var files = new Dictionary<string, string> { { "version.txt", "9.0" }, { "motd.txt", "Race on!" }, { "steam.txt", "https://store.example/app/1" } };
-        using (new WebServer(files))
+        using (new WebServer(files, "text/plain; charset=utf-8"))
         {
             var game = new Game();
             Assert.Contains("TxtMotd: Race on!", game.Do("wait 2.1"));

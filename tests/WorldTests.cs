@@ -112,7 +112,7 @@ public class WorldTests
     [Fact]
     public void RecolouringPaintsTheRedPixelsOfACopyAndTheBodyMaterials()
     {
-        Game.Driving();
+        var game = Game.Driving();
         var colour = Game.Car.GetComponent<changeColour>();
         var renderer = colour.GetComponent<Renderer>();
         var texture = (Texture2D)renderer.material.mainTexture;
@@ -124,6 +124,11 @@ public class WorldTests
         Assert.Equal(new[] { Color.blue, new Color(0.9f, 0, 0), Color.blue, Color.green }, copy.GetPixels(0).Where((c, i) => i % 4 == 0));
         Assert.All(copy.GetPixels(1), c => Assert.Equal(Color.blue, c));
         Assert.Equal(Color.red, texture.GetPixels(0)[0]);
+
+        // A second recolour destroys the first copy, never the shared texture.
+        colour.textureColour(Color.blue);
+        game.Do("wait 0.1");
+        Assert.True(copy == null && texture != null);
 
         colour.carColour(Color.cyan);
         var materials = colour.changecolourobjects[0].GetComponent<Renderer>().materials;
@@ -147,7 +152,10 @@ public class WorldTests
     public void EverySnowmanKilledShowsTheSnowmanKillerMessageForTenSeconds()
     {
         var game = Game.Driving();
-        Object.FindObjectOfType<GameManager>().SnowManKilled();
+        var manager = Object.FindObjectOfType<GameManager>();
+        manager.SnowManKilled();
+        Assert.DoesNotContain("SNOWMAN", game.Do("wait 0.1"));
+        manager.SnowManKilled();
         Assert.Contains("gui: SNOWMAN KILLER", game.Do("wait 9.9"));
         Assert.DoesNotContain("SNOWMAN", game.Do("wait 0.2"));
     }

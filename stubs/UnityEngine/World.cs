@@ -132,7 +132,8 @@ namespace UnityEngine
                 }
                 return;
             }
-            var comp = (Component)o;
+            var comp = o as Component;
+            if (comp == null) { o.destroyed = true; return; }
             if (comp is MonoBehaviour mb)
             {
                 if (mb.isActiveAndEnabled) Call(mb, "OnDisable");

@@ -19,11 +19,11 @@ namespace IXVITOR.FR
 		}
 
 		/// <summary>
-		/// Orange with alpha 0.
+		/// Orange, as CarColors has it.
 		/// </summary>
 		static Color32 DefaultCarColor {
 			get {
-				return new Color32(250, 115, 0, 0);
+				return new Color32(250, 115, 0, 255);
 			}
 		}
 

@@ -75,9 +75,9 @@ namespace IXVITOR.FR
 	    		return false;
 	    	}
 	   		contentType = contentType.ToLower();
-	    	// Anything but plain text, such as an HTML error page, counts as no text; header
-	    	// missing also gives an empty result.
-	    	return contentType == "text/plain";
+	    	// Anything but plain text (with or without a charset), such as an HTML error page,
+	    	// counts as no text; header missing also gives an empty result.
+	    	return contentType.Split(';')[0].Trim() == "text/plain";
 	    }
 	    
 	    Version GetVersionFromString (string versionString)
