@@ -49,7 +49,7 @@ namespace IXVITOR.FR
                 _fpsAccumulator = 0;
                 // The next period is moved on by a fixed step rather than from the current time.
                 // After a long stall, several frames in a row each close a period, giving brief
-                // very high readings.
+                // readings of about 2 FPS until the period catches up with the current time.
                 _fpsNextPeriod += .5f;
             }
         }
