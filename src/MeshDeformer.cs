@@ -47,10 +47,10 @@ public class MeshDeformer : MonoBehaviour {
 		point = transform.InverseTransformPoint(point);
 		// Squared reach grows with force but stays between 1.25 and 2; the default force 10 gives
 		// 1.5, about 1.22 units.
-		float sqrForce = Mathf.Clamp(1 + force/20, 1.25f, 2f);
+		float sqrReach = Mathf.Clamp(1 + force/20, 1.25f, 2f);
 
         for (int i = 0; i < displacedVertices.Length; i++) {
-			if ((displacedVertices[i]-point).sqrMagnitude < sqrForce)
+			if ((displacedVertices[i]-point).sqrMagnitude < sqrReach)
 			{
 				AddForceToVertex(i, point, force);
 				UpdateVertex(i);
@@ -65,7 +65,6 @@ public class MeshDeformer : MonoBehaviour {
 		pointToVertex *= uniformScale;
 		// Push fades with squared distance: a vertex 1 unit away gets half the force.
 		float attenuatedForce = force / (1f + pointToVertex.sqrMagnitude);
-		float sqrForce = attenuatedForce;
-		vertexVelocities[i] += pointToVertex.normalized * sqrForce;
+		vertexVelocities[i] += pointToVertex.normalized * attenuatedForce;
 	}
 }
