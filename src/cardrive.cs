@@ -296,11 +296,6 @@ public class cardrive : Photon.MonoBehaviour {
             PhotonNetwork.player.SetCustomProperties(playerproperties);
 
         }
-        else
-        {
-            Hashtable p = photonView.owner.CustomProperties;
-
-        }
         SkyboxDayNightCycle cycle = FindObjectOfType<SkyboxDayNightCycle>();
         // Headlights start on when TimeOfDay is below 25 or above 80, the dark ends of the sky
         // cycle.
@@ -470,20 +465,20 @@ public class cardrive : Photon.MonoBehaviour {
             TimeSpan t = TimeSpan.FromSeconds(currentlap);
 
             // The third field prints milliseconds in three digits, so 1:05.050 shows as "01:05:050".
-            string xcurrrentlap = string.Format("{0:00}:{1:00}:{2:000}", t.Minutes, t.Seconds, t.Milliseconds);
-            GUI.Label(new Rect(Screen.width - 290, Screen.height - 70, 280, 50), "current lap = " + xcurrrentlap);
+            string lapText = string.Format("{0:00}:{1:00}:{2:000}", t.Minutes, t.Seconds, t.Milliseconds);
+            GUI.Label(new Rect(Screen.width - 290, Screen.height - 70, 280, 50), "current lap = " + lapText);
             if (lastlap > 0)
             {
                 t = TimeSpan.FromSeconds(lastlap);
-                xcurrrentlap = string.Format("{0:00}:{1:00}:{2:000}", t.Minutes, t.Seconds, t.Milliseconds);
-                GUI.Label(new Rect(Screen.width - 290, Screen.height - 60, 280, 50), "last lap = " + xcurrrentlap);
+                lapText = string.Format("{0:00}:{1:00}:{2:000}", t.Minutes, t.Seconds, t.Milliseconds);
+                GUI.Label(new Rect(Screen.width - 290, Screen.height - 60, 280, 50), "last lap = " + lapText);
             }
             if (bestlap > 0.0)
             {
 
                 t = TimeSpan.FromSeconds(bestlap);
-                xcurrrentlap = string.Format("{0:00}:{1:00}:{2:000}", t.Minutes, t.Seconds, t.Milliseconds);
-                GUI.Label(new Rect(Screen.width - 290, Screen.height - 50, 280, 50), "best lap = " + xcurrrentlap);
+                lapText = string.Format("{0:00}:{1:00}:{2:000}", t.Minutes, t.Seconds, t.Milliseconds);
+                GUI.Label(new Rect(Screen.width - 290, Screen.height - 50, 280, 50), "best lap = " + lapText);
             }
             if (lapcount > 0)
             {
@@ -492,8 +487,8 @@ public class cardrive : Photon.MonoBehaviour {
             if (lapcount >= lapstoavg)
             {
                 t = TimeSpan.FromSeconds(avglap);
-                xcurrrentlap = string.Format("{0:00}:{1:00}:{2:000}", t.Minutes, t.Seconds, t.Milliseconds);
-                GUI.Label(new Rect(Screen.width - 290, Screen.height - 30, 280, 50), "average lap = " + xcurrrentlap);
+                lapText = string.Format("{0:00}:{1:00}:{2:000}", t.Minutes, t.Seconds, t.Milliseconds);
+                GUI.Label(new Rect(Screen.width - 290, Screen.height - 30, 280, 50), "average lap = " + lapText);
             }
         }
     }
@@ -737,10 +732,9 @@ public class cardrive : Photon.MonoBehaviour {
             }
 
 
-            // sqrAngleError holds Quaternion.Angle in degrees, not a squared value.
             Vector3 posError = myRigidbody.position - netOriginalPos;
             float sqrDistance = posError.sqrMagnitude;
-            float sqrAngleError = Quaternion.Angle(myRigidbody.rotation, netOriginalRot);
+            float angleError = Quaternion.Angle(myRigidbody.rotation, netOriginalRot);
 
                 // No correction during resets, where the return path moves the car.
                 if (playerstate != PlayerStates.Reset && playerstate != PlayerStates.GridReset)
@@ -760,7 +754,7 @@ public class cardrive : Photon.MonoBehaviour {
 
                     // More than 10 degrees off snaps the rotation; otherwise it turns 0.5 or 0.02
                     // degrees per packet, using the position error to choose.
-                    if (sqrAngleError > 10f)
+                    if (angleError > 10f)
                         myRigidbody.MoveRotation(netOriginalRot);
                     else if (Mathf.Abs(sqrDistance) > 0.5f)
                         myRigidbody.MoveRotation(Quaternion.RotateTowards(myRigidbody.rotation, netOriginalRot, 0.5f));
