@@ -73,8 +73,7 @@ public class DayAndNightControl : MonoBehaviour
 
 	private void lightsOnQuick()
 	{
-		UnityEngine.Object[] array = UnityEngine.Object.FindObjectsOfType(typeof(Light));
-		foreach (Light light in array)
+		foreach (Light light in FindObjectsOfType(typeof(Light)))
 		{
 			if (light.type != LightType.Directional)
 			{
@@ -119,23 +118,23 @@ public class DayAndNightControl : MonoBehaviour
 		// The sun angle is 0 at time 0.17 and 273 * 0.66, about 180 degrees, at 0.83, so it rises
 		// and sets across that span.
 		this.directionalLight.transform.rotation = Quaternion.Euler((this.currentTime - 0.17f) * 273f, this.yrotation, 0f);
-		float num = 1f;
+		float daylight = 1f;
 		if (this.currentTime <= 0.17f || this.currentTime >= 0.83f)
 		{
-			num = 0f;
+			daylight = 0f;
 		}
 		else if (this.currentTime <= 0.3f)
 		{
 			// Intensity ramps from 0 at 0.17 to full at 0.27, e.g. 0.22 gives 0.5; it falls from
 			// 0.73 to 0 at 0.83.
-			num = Mathf.Clamp01((this.currentTime - 0.17f) * 10f);
+			daylight = Mathf.Clamp01((this.currentTime - 0.17f) * 10f);
 		}
 		else if (this.currentTime >= 0.73f)
 		{
-			num = Mathf.Clamp01(1f - (this.currentTime - 0.73f) * 10f);
+			daylight = Mathf.Clamp01(1f - (this.currentTime - 0.73f) * 10f);
 		}
-		this.directionalLight.intensity = this.lightIntensity * num;
-		RenderSettings.ambientLight = Color.Lerp(this.nightcolour, this.daycolour, num);
+		this.directionalLight.intensity = this.lightIntensity * daylight;
+		RenderSettings.ambientLight = Color.Lerp(this.nightcolour, this.daycolour, daylight);
 	}
 
 	private void CheckTimeOfDay()
@@ -186,11 +185,9 @@ public class DayAndNightControl : MonoBehaviour
 	private IEnumerator enablelights(bool lightson)
 	{
 		GameObject[] playersInGame = GameObject.FindGameObjectsWithTag("Player");
-		GameObject[] array = playersInGame;
-		foreach (GameObject player in array)
+		foreach (GameObject player in playersInGame)
 		{
-			Light[] componentsInChildren = player.GetComponentsInChildren<Light>();
-			foreach (Light l in componentsInChildren)
+			foreach (Light l in player.GetComponentsInChildren<Light>())
 			{
 				l.enabled = lightson;
 			}
@@ -199,11 +196,9 @@ public class DayAndNightControl : MonoBehaviour
 			yield return new WaitForSeconds(1f);
 		}
 		GameObject[] lightswitches = GameObject.FindGameObjectsWithTag("SwitchableLight");
-		GameObject[] array2 = lightswitches;
-		foreach (GameObject lightthing in array2)
+		foreach (GameObject lightthing in lightswitches)
 		{
-			Light[] componentsInChildren2 = lightthing.GetComponentsInChildren<Light>();
-			foreach (Light l2 in componentsInChildren2)
+			foreach (Light l2 in lightthing.GetComponentsInChildren<Light>())
 			{
 				l2.enabled = lightson;
 			}

@@ -49,7 +49,7 @@ public class WheelScript : MonoBehaviour
 		WheelHit wheelHit;
 		if (this._wheel.GetGroundHit(out wheelHit))
 		{
-			bool flag = this.CheckSkidding(wheelHit);
+			bool skidding = this.CheckSkidding(wheelHit);
 			float frictionStiffness = 1f;
 			// Off-road contact lowers grip and still leaves marks but never plays smoke or skid
 			// sound.
@@ -58,7 +58,7 @@ public class WheelScript : MonoBehaviour
 				frictionStiffness = this.offroadStiffness;
 				this._particles.Stop();
 				this._audio.Stop();
-				if (flag)
+				if (skidding)
 				{
 					this.lastSkid = this.CreateSkid(wheelHit);
 				}
@@ -69,7 +69,7 @@ public class WheelScript : MonoBehaviour
 			}
 			else if (wheelHit.collider.gameObject.CompareTag("Road"))
 			{
-				if (flag)
+				if (skidding)
 				{
 					if (this._particles.isStopped)
 					{

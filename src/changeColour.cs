@@ -17,12 +17,12 @@ public class changeColour : PunBehaviour
 		Renderer renderer = base.GetComponent<Renderer>();
 		// Copying the texture keeps the recolour on this renderer's material instead of the shared
 		// asset; it must be readable for GetPixels to work.
-		Texture2D texture2D = UnityEngine.Object.Instantiate<Texture>(renderer.material.mainTexture) as Texture2D;
+		Texture2D texture2D = Instantiate(renderer.material.mainTexture) as Texture2D;
 		renderer.material.mainTexture = texture2D;
 		// The copy from an earlier recolour is no longer shown; the shared asset is never destroyed.
 		if (this.recolouredTexture != null)
 		{
-			UnityEngine.Object.Destroy(this.recolouredTexture);
+			Destroy(this.recolouredTexture);
 		}
 		this.recolouredTexture = texture2D;
 		for (int i = 0; i < texture2D.mipmapCount; i++)
@@ -44,15 +44,10 @@ public class changeColour : PunBehaviour
 
 	public void carColour(Color newcolour)
 	{
-		GameObject[] array = this.changecolourobjects;
-		for (int i = 0; i < array.Length; i++)
+		foreach (GameObject changecolourobject in this.changecolourobjects)
 		{
-			GameObject gameObject = array[i];
-			Renderer component = gameObject.GetComponent<Renderer>();
-			Material[] materials = component.materials;
-			for (int j = 0; j < materials.Length; j++)
+			foreach (Material material in changecolourobject.GetComponent<Renderer>().materials)
 			{
-				Material material = materials[j];
 				// Matches by name prefix; Unity instance materials get a suffix, so an exact name
 				// match would fail.
 				if (material.name.StartsWith("carrosserie"))
