@@ -36,14 +36,12 @@ public static class CarTypes
 	
 	static CarTypes()
 	{
-        List<CarType> cars = new List<CarType>
+        _carList = new List<CarType>
                                  {
                                      new CarType{ Name = "FRCar", FullName = "Car", Premium=false },
                                      new CarType{ Name = "FRSports", FullName = "Sports", Premium=true },
                                      new CarType{ Name = "FRConvertible", FullName = "Convertible", Premium=true },
                                      new CarType{ Name = "FRVan", FullName = "Van", Premium=false }
                                  };
-
-	    _carList = cars;
 	}
 }

@@ -464,9 +464,7 @@ public class GameManager : Photon.PunBehaviour {
                     if (count > 0)
                     {
                         GUI.Label(new Rect((Screen.width / 2) - 230, 140, 460, 50), raceModeLaps + " lap " + currentMode +
-                                                                                    " will begin in " +
-                                                                                    (int) (startModeTime -
-                                                                                           PhotonNetwork.time) + "s");
+                                                                                    " will begin in " + count + "s");
                     }
                     else if (startModeTime < PhotonNetwork.time)
                     {

@@ -15,14 +15,12 @@ namespace IXVITOR.FR
 
         static DrawDistances()
         {
-            List<DrawDistance> drawDistances = new List<DrawDistance>
+            _drawDistances = new List<DrawDistance>
                                                   {
                                                       new DrawDistance{ Description = "Near", FarClipPlane = 400 },
                                                       new DrawDistance{ Description = "Medium", FarClipPlane = 750 },
                                                       new DrawDistance{ Description = "Far", FarClipPlane = 2000 }
                                                   };
-
-            _drawDistances = drawDistances;
         }
     }
 }

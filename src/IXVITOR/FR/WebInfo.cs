@@ -108,12 +108,7 @@ namespace IXVITOR.FR
 	    {
 	    	// Only an absolute, well-formed URL counts; an empty string from a failed request
 	    	// means not available.
-	    	var uriGood = Uri.IsWellFormedUriString(SteamUrl, UriKind.Absolute);
-	    	if (uriGood) {
-	    		return true;
-	    	}
-
-	    	return false;
+	    	return Uri.IsWellFormedUriString(SteamUrl, UriKind.Absolute);
 	    }
 	}
 }
