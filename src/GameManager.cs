@@ -187,7 +187,7 @@ public class GameManager : Photon.PunBehaviour {
 			}
 		}
 		
-		// anyone can star a new race
+		// anyone can start a new race
 		if(currentMode == GameMode.Driving && (lastModeTime+10) < PhotonNetwork.time && myLastVoteTime + 2 < PhotonNetwork.time && voteuntilTime<PhotonNetwork.time) {
 			if(Input.GetKeyUp(KeyCode.Alpha1) || Input.GetKeyUp(KeyCode.Keypad1))
 			{

@@ -583,7 +583,7 @@ namespace IXVITOR.FR
 			var leftStickValue = Xbox.GetAxis(XboxCtrlrInput.XboxAxis.LeftStickY);
 
 			// Exact zero is needed to re-arm; a stick resting slightly off centre keeps the latch
-			// set until it is pushed past 0.5 the other way is not enough either.
+			// set, and a push past 0.5 the other way does not clear it either.
 			if (leftStickValue == 0) {
 				gamepadLeftStickActiveY = false;
 			}
