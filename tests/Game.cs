@@ -55,6 +55,8 @@ public class Game
     }
 
     public static cardrive Car { get { return Host.Car; } }
+    /// <summary>The split-screen second player's car, the only one.</summary>
+    public static cardrive Car2 { get { return UnityEngine.Object.FindObjectsOfType<cardrive>().Single(c => c.Player2); } }
     public static T Find<T>(string name) where T : Component
     {
         return UnityEngine.Object.FindObjectsOfType<T>().First(c => c.name == name);

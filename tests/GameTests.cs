@@ -74,7 +74,7 @@ public class GameTests
         Assert.Equal("Ann + Player1", PhotonNetwork.playerName);
         game.Do("click Name2Input", "type Bob", "click SetName2", "click Car2Van", "wait 0.1");
         Assert.Equal("Bob", PlayerPrefs.GetString("Player2Name"));
-        var second = Object.FindObjectsOfType<cardrive>().Single(c => c.Player2);
+        var second = Game.Car2;
         Assert.StartsWith("FRVan", second.name);
         Assert.Equal("BOB", second.LicencePlates[0].text);
         Assert.Equal(second.photonView.viewID, PhotonNetwork.player.CustomProperties["p2viewid"]);
@@ -90,7 +90,7 @@ public class GameTests
         Input.Release(KeyCode.UpArrow);
         // A second choice replaces the second car.
         game.Do("click Car2Car", "wait 0.1");
-        Assert.StartsWith("FRCar", Object.FindObjectsOfType<cardrive>().Single(c => c.Player2).name);
+        Assert.StartsWith("FRCar", Game.Car2.name);
         Assert.Equal(2, Object.FindObjectsOfType<cardrive>().Length);
     }
 
@@ -141,7 +141,7 @@ public class GameTests
     {
         var game = Game.Driving("Ann", true);
         game.Do("click Car2Car", "click", "key Escape", "key Escape", "pad2 Back", "wait 0.5");
-        var second = Object.FindObjectsOfType<cardrive>().Single(c => c.Player2);
+        var second = Game.Car2;
         Assert.DoesNotContain("Continue", game.Do("pad Start", "wait 3.5"));
         Assert.Equal(PlayerStates.Race, second.playerstate);
         Assert.Contains("Continue", game.Do("pad2 Start"));
@@ -179,7 +179,7 @@ public class GameTests
         // A click on empty space drops the game panel's selection, which the menu would keep.
         game.Do("click Car2Car", "click");
         var old = Game.Car;
-        var second = Object.FindObjectsOfType<cardrive>().Single(c => c.Player2);
+        var second = Game.Car2;
         game.Do("key Escape", "key DownArrow", "key DownArrow", "key Return", "key RightArrow", "key DownArrow", "key LeftArrow", "key DownArrow", "key Return", "wait 0.1");
         Assert.True(old == null);
         Assert.StartsWith("FRVan", Game.Car.name);

@@ -44,7 +44,7 @@ public class LapTests
     {
         var game = Game.Driving("Ann", true);
         game.Do("click Name2Input", "type Ann", "click SetName2", "click Car2Van", "wait 0.1");
-        var second = Object.FindObjectsOfType<cardrive>().Single(c => c.Player2);
+        var second = Game.Car2;
         game.Do("touch Checkpoint0");
         Lap(game, 5);
         game.Do("touch2 Checkpoint0", "touch2 Checkpoint1", "touch2 Checkpoint2", "wait 2", "touch2 Checkpoint3", "touch2 Checkpoint0");
